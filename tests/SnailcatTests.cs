@@ -79,7 +79,10 @@ public class SnailcatTests
     {
         var room = new Room();
         var player = Spawn(room);
-        player.input[0] = player.input[1] = new Player.InputPackage { jmp = true, pckp = true };
+        player.input[0] = new Player.InputPackage { jmp = true, pckp = true };
+        player.input[1] = new Player.InputPackage { jmp = true };
+        player.Update(false);
+        player.input[1] = new Player.InputPackage { pckp = true };
         player.Update(false);
         Assert.Empty(room.sounds);
 
@@ -110,12 +113,13 @@ public class SnailcatTests
         var room = new Room { floor = 0f };
         var player = Spawn(room);
         var saint = Place(room, new Player(new AbstractCreature { slugcat = new("Saint") }, new World()), 60f);
-        var (far, near, creature) = (Place(room, new Weapon(), 140f), Place(room, new Weapon(), 50f), Place(room, new Creature(), 50f));
+        var (far, near, creature) = (Place(room, new Creature(), 140f), Place(room, new Weapon(), 50f), Place(room, new Creature(), 50f));
         var (spider, leech) = (Place(room, new Spider(), 40f), Place(room, new Leech(), 40f));
         player.TerrainImpact(1, default, 60f, true);
 
-        Assert.Equal(default, far.mainBodyChunk.vel);
-        Assert.True(near.mainBodyChunk.vel.y > 0f && player.mainBodyChunk.vel.y > 0f);
+        Assert.Equal((default, 0), (far.mainBodyChunk.vel, far.stun));
+        // Lifted off the ground; the Snailcat kicked up within a 100 degree cone.
+        Assert.True(near.mainBodyChunk.vel.y > 0f && player.mainBodyChunk.vel.y > 6f);
         Assert.Equal((60, false, true, true, 1500), (creature.stun, creature.dead, spider.dead, leech.dead, saint.saintStagger));
         Assert.Single(room.objects.OfType<ShockWave>());
     }
