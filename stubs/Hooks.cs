@@ -12,9 +12,9 @@ namespace On
         // Wraps a method's own body in the hooks added to it, each handed the one inside it as orig.
         public static T Chain<T>(Delegate hooks, T body) where T : Delegate
         {
+            var args = typeof(T).GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType)).ToArray();
             foreach (var hook in hooks?.GetInvocationList() ?? new Delegate[0])
             {
-                var args = typeof(T).GetMethod("Invoke").GetParameters().Select(p => Expression.Parameter(p.ParameterType)).ToArray();
                 body = Expression.Lambda<T>(Expression.Invoke(Expression.Constant(hook), args.Prepend<Expression>(Expression.Constant(body))), args).Compile();
             }
             return body;

@@ -29,7 +29,7 @@ public struct Vector2
 
     public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-    public Vector2 normalized => Distance(this, default) > 0f ? this / Distance(this, default) : default;
+    public Vector2 normalized { get { float length = Distance(this, default); return length > 0f ? this / length : default; } }
 
     public static float Distance(Vector2 a, Vector2 b) => (float)Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y));
     public static Vector2 operator +(Vector2 a, Vector2 b) => new(a.x + b.x, a.y + b.y);
