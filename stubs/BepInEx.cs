@@ -28,9 +28,3 @@ namespace BepInEx
             }).ToList();
     }
 }
-
-namespace BepInEx.Logging
-{
-    // The mod imports this namespace and uses nothing in it.
-    public class ManualLogSource { }
-}

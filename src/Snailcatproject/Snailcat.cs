@@ -4,7 +4,6 @@ using UnityEngine;
 using RWCustom;
 using BepInEx;
 using System.Linq;
-using BepInEx.Logging;
 using DressMySlugcat;
 using System.Runtime.CompilerServices;
 using SlugBase.Features;
