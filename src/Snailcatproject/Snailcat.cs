@@ -250,7 +250,7 @@ public class SnailCatInfo
                         float num24 = 1f + bodyChunk.submersion * player.bodyChunks[1].submersion * 4.5f;
                         // Force fades from full at half the reach down to zero at the full reach;
                         // with factor 1 and radii 5 and 5 that is 35 to 70.
-                        float num25 = Mathf.InverseLerp((num23 * num24 + bodyChunk.rad + player.bodyChunks[1].rad), (num23 * num24 + bodyChunk.rad + player.bodyChunks[1].rad) / 2f, Vector2.Distance(bodyChunk.pos, player.bodyChunks[1].pos));
+                        float num25 = Mathf.InverseLerp(num23 * num24 + bodyChunk.rad + player.bodyChunks[1].rad, (num23 * num24 + bodyChunk.rad + player.bodyChunks[1].rad) / 2f, Vector2.Distance(bodyChunk.pos, player.bodyChunks[1].pos));
                         // Pushes from slightly below when the player stands on ground, so objects
                         // are lifted; heavier chunks move less.
                         bodyChunk.vel += Custom.DirVec(player.bodyChunks[1].pos + new Vector2(0f, player.IsTileSolid(1, 0, -1) ? -20f : 0f), bodyChunk.pos) * num25 * num24 * 3f / bodyChunk.mass;
@@ -261,9 +261,9 @@ public class SnailCatInfo
                         // Non-creatures are only pushed, never stunned.
                         continue;
                     }
-                    if ((physicalObject as Player) is not null && (physicalObject as Player).SlugCatClass.value == "Saint")
+                    if (physicalObject is Player saint && saint.SlugCatClass.value == "Saint")
                     {
-                        ((physicalObject as Player)).SaintStagger(1500);
+                        saint.SaintStagger(1500);
                     }
                     // Every creature in range is stunned for 60 updates; spiders and leeches are
                     // also killed.
@@ -285,11 +285,11 @@ public class SnailCatInfo
         {
             if (player.IsTileSolid(m, 0, -1))
             {
-                player.bodyChunks[m].vel += Custom.DegToVec(-50f + 100f * UnityEngine.Random.value) * 10f;
+                player.bodyChunks[m].vel += Custom.DegToVec(-50f + 100f * Random.value) * 10f;
             }
             else
             {
-                player.bodyChunks[m].vel += Custom.DegToVec(UnityEngine.Random.value * 360f) * 10f;
+                player.bodyChunks[m].vel += Custom.DegToVec(Random.value * 360f) * 10f;
             }
         }
     }
