@@ -29,7 +29,7 @@ class Plugin : BaseUnityPlugin
     public void OnEnable()
     {
         On.RainWorld.OnModsInit += Extras.WrapInit(LoadResources);
-        On.Player.Jump += Player_Jup;
+        On.Player.Jump += Player_Jump;
         On.Player.UpdateBodyMode += PlayerOnUpdateBodyMode;
         On.Player.UpdateAnimation += PlayerSwim;
         On.Player.DeathByBiteMultiplier += DeathByBiteMultiplier;
@@ -64,12 +64,12 @@ class Plugin : BaseUnityPlugin
     {
         string spriteSheetID = "torvevan.snailcat";
 
-        for (int num = 0; num < 4; num++)
+        for (int playerNumber = 0; playerNumber < 4; playerNumber++)
         {
             SpriteDefinitions.AddSlugcatDefault(new Customization
             {
                 Slugcat = "Snailcat",
-                PlayerNumber = num,
+                PlayerNumber = playerNumber,
                 CustomSprites = new List<CustomSprite>
                 {
                     new() { Sprite = "HEAD", SpriteSheetID = spriteSheetID },
@@ -82,7 +82,7 @@ class Plugin : BaseUnityPlugin
         }
     }
 
-    void Player_Jup(On.Player.orig_Jump orig, Player self)
+    void Player_Jump(On.Player.orig_Jump orig, Player self)
     {
         orig(self);
 
@@ -159,9 +159,9 @@ class Plugin : BaseUnityPlugin
         orig(self, eu);
 
         // update the effect
-        if (SnailCatCWT.TryGetValue(self, out var echo) && self.room != null)
+        if (SnailCatCWT.TryGetValue(self, out var snailInfo) && self.room != null)
         {
-            echo.Update();
+            snailInfo.Update();
         }
     }
 
