@@ -244,16 +244,16 @@ public class SnailCatInfo
                 {
                     foreach (BodyChunk bodyChunk in physicalObject.bodyChunks)
                     {
-                        float num23 = 60f;
+                        float reach = 60f;
                         // Range and push grow when both chunks are underwater; fully submerged
                         // gives a factor of 5.5.
-                        float num24 = 1f + bodyChunk.submersion * player.bodyChunks[1].submersion * 4.5f;
+                        float waterFactor = 1f + bodyChunk.submersion * player.bodyChunks[1].submersion * 4.5f;
                         // Force fades from full at half the reach down to zero at the full reach;
                         // with factor 1 and radii 5 and 5 that is 35 to 70.
-                        float num25 = Mathf.InverseLerp(num23 * num24 + bodyChunk.rad + player.bodyChunks[1].rad, (num23 * num24 + bodyChunk.rad + player.bodyChunks[1].rad) / 2f, Vector2.Distance(bodyChunk.pos, player.bodyChunks[1].pos));
+                        float force = Mathf.InverseLerp(reach * waterFactor + bodyChunk.rad + player.bodyChunks[1].rad, (reach * waterFactor + bodyChunk.rad + player.bodyChunks[1].rad) / 2f, Vector2.Distance(bodyChunk.pos, player.bodyChunks[1].pos));
                         // Pushes from slightly below when the player stands on ground, so objects
                         // are lifted; heavier chunks move less.
-                        bodyChunk.vel += Custom.DirVec(player.bodyChunks[1].pos + new Vector2(0f, player.IsTileSolid(1, 0, -1) ? -20f : 0f), bodyChunk.pos) * num25 * num24 * 3f / bodyChunk.mass;
+                        bodyChunk.vel += Custom.DirVec(player.bodyChunks[1].pos + new Vector2(0f, player.IsTileSolid(1, 0, -1) ? -20f : 0f), bodyChunk.pos) * force * waterFactor * 3f / bodyChunk.mass;
                     }
                     Creature creature = physicalObject as Creature;
                     if (creature == null)
