@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-static class Extras // highly reccomend to keep in all mods for debug and error logging
+static class Extras // highly recommend to keep in all mods for debug and error logging
 {
     /// <summary>
     /// Guards against the hook running the resource callback more than once when mods are
