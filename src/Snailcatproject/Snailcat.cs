@@ -113,7 +113,7 @@ class Plugin : BaseUnityPlugin
         return orig(self, source, dmg, chunk, appPos, direction);
     }
 
-    private void Player_TerrainImpact(On.Player.orig_TerrainImpact orig, Player self, int chunk, RWCustom.IntVector2 direction, float speed, bool firstContact)
+    private void Player_TerrainImpact(On.Player.orig_TerrainImpact orig, Player self, int chunk, IntVector2 direction, float speed, bool firstContact)
     {
         orig(self, chunk, direction, speed, firstContact);
 
